@@ -5,6 +5,7 @@ using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using Attribute = com.sntl.licensing.Attribute;
 
 namespace LicensingShared
 {

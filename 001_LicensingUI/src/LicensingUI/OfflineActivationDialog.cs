@@ -120,7 +120,7 @@ namespace LicensingUI
                     // Stored lowercased, trimmed and cleaned under "pkid_off". ImportLicenseFile
                     // reads it back into LicenseDetails.PkId, so import depends on this file
                     // having been written first.
-                    _ = PersistenceDataHelpers.SaveElementToFile("pkid_off", SharedUtils.AttemptGetCleanPK(productKeyField.Text.ToLower().Trim()));
+                    PersistenceDataHelpers.SaveElementToFile("pkid_off", SharedUtils.AttemptGetCleanPK(productKeyField.Text.ToLower().Trim()));
                     phase1step2check.Visible = true;
                     UseWaitCursor = false;
                 }
@@ -244,11 +244,11 @@ namespace LicensingUI
                 // Pairs with the "pkid_off" value saved when the request file was created. Both
                 // IDs are then persisted together.
                 LicenseDetails.PkId = PersistenceDataHelpers.GetElementValueFromFile("pkid_off");
-                _ = PersistenceDataHelpers.SaveLicenseIdsToFile();
+                PersistenceDataHelpers.SaveLicenseIdsToFile();
             }
             catch (com.sntl.licensing.LicensingException le)
             {
-                _ = LicenseError.HandleException(le);
+                LicenseError.HandleException(le);
 
                 // A status code with no case here falls through to the generic message after the
                 // switch.
@@ -314,7 +314,7 @@ namespace LicensingUI
             }
             catch (Exception ex)
             {
-                _ = LicenseError.HandleException(ex);
+                LicenseError.HandleException(ex);
                 _ = MessageBox.Show(@"An error was encountered when trying to validate the license. " + Environment.NewLine + Environment.NewLine + @"For assistance, please visit our online support center and refer to Error Code 8003.", ApplicationDetails.ApplicationName + @" Offline Activation");
                 return;
             }
