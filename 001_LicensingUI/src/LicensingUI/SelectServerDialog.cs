@@ -130,14 +130,12 @@ namespace LicensingUI
             //
             // errorLabel
             //
-            this.errorLabel.AutoSize = true;
             this.errorLabel.BackColor = Color.Transparent;
             this.errorLabel.Font = new Font("Segoe UI", 8.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.errorLabel.ForeColor = Color.FromArgb(218, 95, 1);
             this.errorLabel.Location = new Point(12, 148);
-            this.errorLabel.MaximumSize = new Size(506, 46);
             this.errorLabel.Name = "errorLabel";
-            this.errorLabel.Size = new Size(0, 13);
+            this.errorLabel.Size = new Size(506, 46);
             this.errorLabel.TabIndex = 48;
             //
             // button_ok
