@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using com.sntl.licensing;
+using LicensingOperations;
+using LicensingUtilities;
+using Microsoft.Win32;
+using Xunit;
+
+namespace LicensingUI.Tests
+{
+    public class LicenseDataTests : LicensingTest
+    {
+        [Fact]
+        public void WithoutALicenceReloadThrowsNoLicenseFoundAndLeavesTheUnlicensedState()
+        {
+            PersistenceDataHelpers.SaveAttributeToFile("aid", "aid-1");
+            PersistenceDataHelpers.SaveAttributeToFile("pkid", "pkid-1");
+            LicenseDetails.Type = LicenseType.Normal;
+            LicenseDetails.ExpirationDate = DateTime.MaxValue;
+            LicenseDetails.MaxVer = 2;
+
+            var noLicense = Assert.Throws<LicEx>(() => LicenseOperations.ReinitLicDataAndVerify());
+            Assert.Equal(LicenseError.ExceptionCode.NoLicenseFound, noLicense.ExceptionCode);
+            Assert.Equal(new[] { "TestApp", "TestApp-Trial" }, LicenseDetails.featureList.Select(f => f.featureName));
+            Assert.All(LicenseDetails.featureList, f => Assert.NotEqual(LicensingConstants.StatusCodes.SUCCESS, f.retrievalStatus));
+            Assert.Equal(LicenseType.Trial, LicenseDetails.Type);
+            Assert.Equal(default(DateTime), LicenseDetails.ExpirationDate);
+            Assert.Equal(int.MaxValue, LicenseDetails.MaxVer);
+            Assert.Equal("aid-1", LicenseDetails.Aid);
+            Assert.Equal("pkid-1", LicenseDetails.PkId);
+        }
+
+        [Fact]
+        public void TheFirstRunMigratesIdsOptionsAndTheOldFolder()
+        {
+            Registry.SetValue(ApplicationDetails.RegistryKey, "aid", "aid-old");
+            Registry.SetValue(ApplicationDetails.RegistryKey, "pkid", "a1b2c3d4-a1b2-c3d4-a1b2-a1b2c3d4e5f6");
+            Registry.SetValue(ApplicationDetails.RegistryKey, LicenseOptions.GetOptionName(LicenseOptions.OptionType.Server), "lm.old.example");
+            string config = Path.Combine(Folder, "config");
+            string oldFolder = Path.Combine(config, @"Northwind Apps\Shared");
+            Directory.CreateDirectory(oldFolder);
+            File.WriteAllText(Path.Combine(oldFolder, "lservrc"), "old license\n");
+            File.WriteAllText(Path.Combine(oldFolder, "Test App-run-in-development"), "");
+            File.WriteAllText(LicenseInterface.SharedAppDataFolder + "/lservrc", "new license\n");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            try
+            {
+                Assert.Throws<LicEx>(() => LicenseOperations.ReinitLicDataAndVerify());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+            }
+
+            Assert.Equal("aid-old", LicenseDetails.Aid);
+            Assert.Equal("a1b2c3d4-a1b2-c3d4-a1b2-a1b2c3d4e5f6", LicenseDetails.PkId);
+            Assert.Equal("lm.old.example", LicenseUtilities.GetServer());
+            Assert.Equal("a1b2c3d4-license_migrated", Registry.GetValue(ApplicationDetails.RegistryKey, "pkid", null));
+            Assert.Equal("new license\nold license\n", File.ReadAllText(LicenseInterface.SharedAppDataFolder + "/lservrc"));
+            Assert.True(File.Exists(LicenseInterface.SharedAppDataFolder + "/Test App-run-in-development"));
+        }
+
+        [Fact]
+        public void NoMigrationRightAfterTheInstallerRan()
+        {
+            Registry.SetValue(ApplicationDetails.RegistryKey, "pkid", "a1b2c3d4-a1b2-c3d4-a1b2-a1b2c3d4e5f6");
+            Registry.SetValue(ApplicationDetails.RegistryKey, "InstallerRun", 1, RegistryValueKind.DWord);
+            PersistenceDataHelpers.DoMigration();
+            Assert.Null(LicenseDetails.PkId);
+            Assert.False(File.Exists(LicenseInterface.LicenseSettingsPath));
+            Assert.Equal(0, Registry.GetValue(ApplicationDetails.RegistryKey, "InstallerRun", null));
+        }
+
+        [Fact]
+        public void TheSettingsFileKeepsElementsAttributesAndLicenceIds()
+        {
+            PersistenceDataHelpers.SaveElementToFile("pkid_off", "first");
+            PersistenceDataHelpers.SaveElementToFile("pkid_off", "second");
+            LicenseOptions.SaveOptionToFile(LicenseOptions.OptionType.HideExpiration, "True");
+            LicenseDetails.Aid = "aid-1";
+            LicenseDetails.PkId = "pkid-1";
+            PersistenceDataHelpers.SaveLicenseIdsToFile();
+            LicenseDetails.Aid = LicenseDetails.PkId = null;
+
+            Assert.Equal("second", PersistenceDataHelpers.GetElementValueFromFile("pkid_off"));
+            Assert.Equal("", PersistenceDataHelpers.GetElementValueFromFile("missing"));
+            Assert.True(LicenseOptions.GetOptionFromFileAsBool(LicenseOptions.OptionType.HideExpiration));
+            Assert.Equal("aid-1", PersistenceDataHelpers.GetAttributeValueFromFile("aid"));
+            PersistenceDataHelpers.SaveLicenseIdsFromFile();
+            Assert.Equal("pkid-1", LicenseDetails.PkId);
+            Assert.Contains("?>\n<!--DO NOT EDIT THIS FILE.", File.ReadAllText(LicenseInterface.LicenseSettingsPath));
+
+            PersistenceDataHelpers.ResetLicenseIdsInFile();
+            PersistenceDataHelpers.SaveLicenseIdsFromFile();
+            Assert.Equal("", LicenseDetails.Aid);
+        }
+
+        [Fact]
+        public void ADamagedSettingsFileIsDeleted()
+        {
+            File.WriteAllText(LicenseInterface.LicenseSettingsPath, "<doc><TestApp>");
+            Assert.Equal("no-net", LicenseUtilities.GetServer());
+            Assert.False(File.Exists(LicenseInterface.LicenseSettingsPath));
+            Assert.Contains("will be deleted due to a loading error", File.ReadAllText(LicenseInterface.LicenseLogPath));
+        }
+
+        [Fact]
+        public void HoursHaveNotElapsedOnlyAfterATimeWasRecorded()
+        {
+            Assert.False(LicenseUtilities.CheckIfHoursHaveNotElapsed(1));
+            Assert.True(LicenseUtilities.CheckIfHoursHaveNotElapsed(1));
+            Assert.False(LicenseUtilities.CheckIfHoursHaveNotElapsed(0));
+        }
+    }
+}
