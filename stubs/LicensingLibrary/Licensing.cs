@@ -145,8 +145,6 @@ namespace com.sntl.licensing
 
         private static string ReadMachineData(uint bit)
         {
-            var interfaces = NetworkInterface.GetAllNetworkInterfaces()
-                .Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.OperationalStatus == OperationalStatus.Up);
             switch (bit)
             {
                 case 0x2000:    // UUID
@@ -154,15 +152,21 @@ namespace com.sntl.licensing
                 case 0x1000:    // CPU information
                     return ReadFile("/proc/cpuinfo")?.Split('\n').FirstOrDefault(l => l.StartsWith("model name"))?.Split(':').Last();
                 case 0x0010:    // MAC address
-                    return interfaces.Select(n => n.GetPhysicalAddress().ToString()).FirstOrDefault(a => a.Trim('0') != "");
+                    return UpInterfaces().Select(n => n.GetPhysicalAddress().ToString()).FirstOrDefault(a => a.Trim('0') != "");
                 case 0x0008:    // Host name
                     return Environment.MachineName;
                 case 0x0002:    // IP address
-                    return interfaces.SelectMany(n => n.GetIPProperties().UnicastAddresses)
+                    return UpInterfaces().SelectMany(n => n.GetIPProperties().UnicastAddresses)
                         .FirstOrDefault(a => a.Address.AddressFamily == AddressFamily.InterNetwork)?.Address.ToString();
                 default:        // Disk ID, IDProm, CID key, custom criteria and disk serial: not read here
                     return null;
             }
+        }
+
+        private static IEnumerable<NetworkInterface> UpInterfaces()
+        {
+            return NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.OperationalStatus == OperationalStatus.Up);
         }
 
         private static string ReadFile(string path)
