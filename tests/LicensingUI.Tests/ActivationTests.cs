@@ -18,7 +18,7 @@ namespace LicensingUI.Tests
             Assert.Equal(LicenseError.ExceptionCode.ServerError, refusal.ExceptionCode);
             Assert.Contains("(Forbidden)", refusal.Message);
             Assert.Contains("refuses every request", refusal.Message);
-            Assert.Null(LicenseDetails.PkId);
+            Assert.Equal("", LicenseDetails.PkId);
         }
 
         [Fact]
@@ -101,7 +101,7 @@ namespace LicensingUI.Tests
                 }
                 Assert.StartsWith(expectedMessage, importMessage.Replace(Environment.NewLine, "\n"));
                 Assert.Equal("Please complete the previous step.", validateMessage);
-                Assert.Null(LicenseDetails.Aid);
+                Assert.Equal("", LicenseDetails.Aid);
             });
         }
     }

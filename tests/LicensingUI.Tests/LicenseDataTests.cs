@@ -67,7 +67,7 @@ namespace LicensingUI.Tests
             Registry.SetValue(ApplicationDetails.RegistryKey, "pkid", "a1b2c3d4-a1b2-c3d4-a1b2-a1b2c3d4e5f6");
             Registry.SetValue(ApplicationDetails.RegistryKey, "InstallerRun", 1, RegistryValueKind.DWord);
             PersistenceDataHelpers.DoMigration();
-            Assert.Null(LicenseDetails.PkId);
+            Assert.Equal("", LicenseDetails.PkId);
             Assert.False(File.Exists(LicenseInterface.LicenseSettingsPath));
             Assert.Equal(0, Registry.GetValue(ApplicationDetails.RegistryKey, "InstallerRun", null));
         }

@@ -40,7 +40,8 @@ namespace LicensingUI.Tests
             ApplicationDetails.SupportEmail = "support@test.example";
             ApplicationDetails.EmsUrl = StandIns.EmsUrl;
             LicenseDetails.featureList.Clear();
-            LicenseDetails.Aid = LicenseDetails.PkId = LicenseDetails.AcctEmail = null;
+            LicenseDetails.Aid = LicenseDetails.PkId = "";
+            LicenseDetails.AcctEmail = null;
             LicenseDetails.Type = LicenseType.Trial;
             LicenseDetails.Edition = LicenseEdition.None;
             LicenseDetails.ExpirationDate = LicenseDetails.MaintExpiration = default(DateTime);

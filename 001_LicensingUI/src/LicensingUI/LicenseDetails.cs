@@ -37,8 +37,8 @@ namespace LicensingUI
     public static class LicenseDetails
     {
         public static List<LicenseFeature> featureList { get; } = new List<LicenseFeature>();
-        public static string Aid { get; set; }
-        public static string PkId { get; set; }
+        public static string Aid { get; set; } = "";
+        public static string PkId { get; set; } = "";
         public static string AcctEmail { get; set; }
         public static string SupportCode { get; set; }
         public static string UserSegment { get; set; }
