@@ -52,7 +52,7 @@ namespace LicensingUI.Tests
                     Assert.Equal("https://support.test.example", link.LinkData);
 
                     LicenseUtilities.SetupLinkLabel(label, "Plain >>no link here>> text");
-                    Assert.Equal("no link here text", label.Text);
+                    Assert.Equal("Plain no link here text", label.Text);
                 }
             });
         }

@@ -295,8 +295,8 @@ namespace LicensingUtilities
 
         public static string GetStatusMessage(LicensingException ex)
         {
-            // Parse throws if the message is not XML, and First throws if an element is missing;
-            // neither is caught here, so callers must expect exceptions.
+            // Parse throws if the message is not XML; it is not caught here, so callers must
+            // expect exceptions.
             XElement root = XElement.Parse(ex.getMessage());
             if (root != null)
             {
@@ -304,11 +304,11 @@ namespace LicensingUtilities
 
                 // Code and message are each optional; when both are empty the raw exception text
                 // is returned.
-                string statusCode = (string)root.Descendants("statusCode").First();
+                string statusCode = (string)root.Descendants("statusCode").FirstOrDefault();
                 if (!string.IsNullOrEmpty(statusCode))
                     msg = "Error [" + statusCode + "]: ";
 
-                string statusMsg = (string)root.Descendants("statusMessage").First();
+                string statusMsg = (string)root.Descendants("statusMessage").FirstOrDefault();
                 if (!string.IsNullOrEmpty(statusMsg))
                     msg += statusMsg;
 
@@ -458,8 +458,8 @@ namespace LicensingUtilities
                         }
                         else
                         {
-                            // A link piece without exactly one '|' replaces all text built so far.
-                            linkLabel.Text = components[i];
+                            // A link piece without exactly one '|' is kept as plain text.
+                            linkLabel.Text += components[i];
                         }
                     }
                 }
