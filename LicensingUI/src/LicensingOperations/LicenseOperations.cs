@@ -72,7 +72,7 @@ namespace LicensingOperations
         {
             if (!File.Exists(LicenseInterface.LicenseSettingsPath))
                 PersistenceDataHelpers.DoMigration();
-            PersistenceDataHelpers.SaveLicenseIdsFromFile();
+            PersistenceDataHelpers.LoadLicenseIdsFromFile();
 
             LicenseDetails.Type = LicenseType.Trial;
             LicenseDetails.ExpirationDate = default(DateTime);

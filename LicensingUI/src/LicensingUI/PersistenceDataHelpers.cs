@@ -171,7 +171,7 @@ namespace LicensingUI
 			return "";
 		}
 
-		public static void SaveLicenseIdsFromFile()
+		public static void LoadLicenseIdsFromFile()
 		{
 			lock (SettingsFileLock)
 			{
