@@ -363,8 +363,8 @@ namespace LicensingUI
                 return;
             }
 
-            var feat2 = LicenseDetails.featureList.Find(feat => feat.featureName == ApplicationDetails.FeatureName);
-            var tdLeft = feat2?.featureInfo?.TrialDaysLeft ?? 0;
+            var mainFeature = LicenseDetails.featureList.Find(feat => feat.featureName == ApplicationDetails.FeatureName);
+            var tdLeft = mainFeature?.featureInfo?.TrialDaysLeft ?? 0;
             // TrialDaysLeft of 0 reads "has expired", 1 reads "expires today", and 5 reads
             // "expires in 4 days". A missing feature counts as 0.
             var dlstring = tdLeft == 0 ? "has expired" : "expires " + (tdLeft == 1 ? "today" : "in " + (tdLeft - 1) + " days");
@@ -380,11 +380,11 @@ namespace LicensingUI
         {
             // Uses the same trim and cleaning as the saved key, so the format test and the stored
             // value agree.
-            var iSGood = LicenseUtilities.IsProductKeyFormatCorrect(SharedUtils.AttemptGetCleanPK(productKeyField.Text.Trim()));
-            phase1step1check.Visible = iSGood;
+            var isGood = LicenseUtilities.IsProductKeyFormatCorrect(SharedUtils.AttemptGetCleanPK(productKeyField.Text.Trim()));
+            phase1step1check.Visible = isGood;
             // The red mark is shown only for non-empty text, so an empty field shows neither mark.
             // The untrimmed text is compared here, so a field holding only spaces shows the error.
-            phase1step1error.Visible = !iSGood && productKeyField.Text != "";
+            phase1step1error.Visible = !isGood && productKeyField.Text != "";
         }
 
         private void cancel_Click(object sender, EventArgs e)

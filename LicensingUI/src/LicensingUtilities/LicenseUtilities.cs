@@ -54,8 +54,8 @@ namespace LicensingUtilities
                     SetDefaultApplicationContextAttributes(attr);
                     using (ApplicationContext appCnt = new ApplicationContext(attr))
                     {
-                        string newStr = "<sentinelScope></sentinelScope>";
-                        XElement root = XElement.Parse(appCnt.getInfo(newStr, LicensingConstants.SNTL_QUERY_LIBRARY_INFO_LATEST));
+                        string queryStr = "<sentinelScope></sentinelScope>";
+                        XElement root = XElement.Parse(appCnt.getInfo(queryStr, LicensingConstants.SNTL_QUERY_LIBRARY_INFO_LATEST));
                         // Each element must exist and hold an integer; any parse or lookup failure
                         // falls to the catch and yields InvalidVersion.
                         return new Version((int)root.Descendants("majorVersion").First(),
@@ -448,13 +448,13 @@ namespace LicensingUtilities
                     }
                     else  // Link
                     {
-                        var message2 = components[i].Split(new char[] { '|' });
-                        if (message2.Length == 2)
+                        var linkParts = components[i].Split(new char[] { '|' });
+                        if (linkParts.Length == 2)
                         {
-                            linkLabel.Text += message2[0];
+                            linkLabel.Text += linkParts[0];
                             // The link starts where its text was just appended, so its offset is
                             // the current length minus the text length.
-                            linkLabel.Links.Add(new LinkLabel.Link(linkLabel.Text.Length - message2[0].Length, message2[0].Length, message2[1]));
+                            linkLabel.Links.Add(new LinkLabel.Link(linkLabel.Text.Length - linkParts[0].Length, linkParts[0].Length, linkParts[1]));
                         }
                         else
                         {
